@@ -1,0 +1,23 @@
+CREATE TABLE EFTConfiguracion (
+   EmpresaId BIGINT NOT NULL PRIMARY KEY,
+   EmpresaRUC BIGINT NOT NULL
+);
+
+CREATE TABLE FEFactura (
+   EmpresaId BIGINT NOT NULL,
+   FEFechaAlta DATETIME NOT NULL,
+   FECabId BIGINT NOT NULL,
+   FEFacturaEsExterna SMALLINT,
+   FEFacturaIdUnico CHAR(50) COLLATE RTRIM,
+   FEEstadoEntreEmpresas CHAR(2) COLLATE RTRIM,
+   FECabEstadoFactura CHAR(2) COLLATE RTRIM,
+   FEIDDocTipoCFE SMALLINT,
+   FERECDocRecep CHAR(12) COLLATE RTRIM,
+   FECorreoReceptor VARCHAR(1000),
+   PRIMARY KEY (EmpresaId, FEFechaAlta, FECabId)
+);
+
+CREATE TABLE eFacRUTEmisorMailList (
+   eFacRUTEmisorDocNro CHAR(12) COLLATE RTRIM NOT NULL PRIMARY KEY,
+   eFacRUTEmisorMail VARCHAR(1000)
+);
