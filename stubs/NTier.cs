@@ -43,12 +43,10 @@ namespace GeneXus.Data.NTier {
                         GxErrorMask errMask ,
                         Object[] parms )
       {
-         Name = name;
          Stmt = stmt;
          Parms = parms;
       }
 
-      public string Name { get; }
       public string Stmt { get; }
       public Object[] Parms { get; }
    }
