@@ -22,7 +22,6 @@ namespace GeneXus.Programs {
          try
          {
             ArrayList aList = new ArrayList();
-            string arg;
             short AV10CantDias ;
             foreach ( string s in args )
             {
@@ -217,7 +216,6 @@ namespace GeneXus.Programs {
 
       public override void initialize( )
       {
-         scmdbuf = "";
          P003W2_A1EmpresaId = new long[1] ;
          P003W2_A169EmpresaRUC = new long[1] ;
          Gx_date = DateTime.MinValue;
@@ -271,7 +269,6 @@ namespace GeneXus.Programs {
       private long A1EmpresaId ;
       private long A169EmpresaRUC ;
       private long A3FECabId ;
-      private string scmdbuf ;
       private string A232FEEstadoEntreEmpresas ;
       private string A103FECabEstadoFactura ;
       private DateTime Gx_date ;

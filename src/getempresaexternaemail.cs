@@ -55,7 +55,6 @@ namespace GeneXus.Programs {
          this.AV10eFacRUTEmisorMail = "" ;
          initialize();
          executePrivate();
-         aP2_eFacRUTEmisorMail=this.AV10eFacRUTEmisorMail;
          return AV10eFacRUTEmisorMail ;
       }
 
@@ -89,11 +88,9 @@ namespace GeneXus.Programs {
 
       void executePrivate( )
       {
-         GXt_char1 = AV11FiltroEFacRUTEmisorDocNro;
          // The text tax number is parsed as a number and then padded to 12 digits, so "4567" and
          // "0004567" both match the same stored key; non-numeric characters are lost in the parse.
-         new numerica12string(context ).execute( (long)(NumberUtil.Val( AV9eFacRUTEmisorDocNro, ".")), out  GXt_char1) ;
-         AV11FiltroEFacRUTEmisorDocNro = GXt_char1;
+         new numerica12string(context ).execute( (long)(NumberUtil.Val( AV9eFacRUTEmisorDocNro, ".")), out  AV11FiltroEFacRUTEmisorDocNro) ;
          // Flag set to 1 once any row matches; it decides whether the empty-result branch below
          // runs.
          AV14GXLvl3 = 0;
@@ -135,8 +132,6 @@ namespace GeneXus.Programs {
       public override void initialize( )
       {
          AV11FiltroEFacRUTEmisorDocNro = "";
-         GXt_char1 = "";
-         scmdbuf = "";
          P00332_A264eFacRUTEmisorDocNro = new string[] {""} ;
          P00332_A267eFacRUTEmisorMail = new string[] {""} ;
          A264eFacRUTEmisorDocNro = "";
@@ -155,11 +150,8 @@ namespace GeneXus.Programs {
       private long AV8empresaId ;
       private string AV9eFacRUTEmisorDocNro ;
       private string AV11FiltroEFacRUTEmisorDocNro ;
-      private string GXt_char1 ;
-      private string scmdbuf ;
       private string A264eFacRUTEmisorDocNro ;
       private string AV10eFacRUTEmisorMail ;
-      private string aP2_eFacRUTEmisorMail ;
       private string A267eFacRUTEmisorMail ;
       private IGxDataStore dsCouldAPP ;
       private IGxDataStore dsDefault ;

@@ -47,7 +47,6 @@ namespace GeneXus.Programs {
          this.AV9Varchar12 = "" ;
          initialize();
          executePrivate();
-         aP1_Varchar12=this.AV9Varchar12;
          return AV9Varchar12 ;
       }
 
@@ -121,7 +120,6 @@ namespace GeneXus.Programs {
       private short AV10cantCeros ;
       private long AV8numeric12 ;
       private string AV9Varchar12 ;
-      private string aP1_Varchar12 ;
    }
 
 }
