@@ -259,7 +259,6 @@ namespace GeneXus.Programs {
          // Today's date is the reference for the age filter and is fixed once per run, so every
          // invoice is compared with the same day.
          Gx_date = DateTimeUtil.Today( context);
-         Gx_date = DateTimeUtil.Today( context);
          context.Gx_err = 0;
       }
 
