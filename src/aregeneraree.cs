@@ -64,7 +64,7 @@ namespace GeneXus.Programs {
 
       public aregeneraree( )
       {
-         context = (IGxContext)new GxContext( );
+         context = new GxContext( );
          DataStoreUtil.LoadDataStores( context);
          dsCouldAPP = context.GetDataStore("CouldAPP");
          dsDefault = context.GetDataStore("Default");
@@ -108,7 +108,7 @@ namespace GeneXus.Programs {
          objaregeneraree.AV10CantDias = aP0_CantDias;
          objaregeneraree.context.SetSubmitInitialConfig(context);
          objaregeneraree.initialize();
-         ThreadPool.QueueUserWorkItem( (o) => executePrivateCatch((aregeneraree)o), objaregeneraree );
+         ThreadPool.QueueUserWorkItem( (o) => executePrivateCatch(o), objaregeneraree );
          aP0_CantDias=this.AV10CantDias;
       }
 
@@ -155,7 +155,7 @@ namespace GeneXus.Programs {
                n27FERECDocRecep = P003W3_n27FERECDocRecep[0];
                A180FECorreoReceptor = P003W3_A180FECorreoReceptor[0];
                n180FECorreoReceptor = P003W3_n180FECorreoReceptor[0];
-               Console.WriteLine( StringUtil.Str( (decimal)(A3FECabId), 15, 0));
+               Console.WriteLine( StringUtil.Str( A3FECabId, 15, 0));
                Console.WriteLine( A27FERECDocRecep);
                // The recipient document number is resolved to an e-mail through the lookup; the
                // result is empty when no mapping exists.

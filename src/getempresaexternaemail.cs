@@ -15,7 +15,7 @@ namespace GeneXus.Programs {
    {
       public getempresaexternaemail( )
       {
-         context = (IGxContext)new GxContext( );
+         context = new GxContext( );
          DataStoreUtil.LoadDataStores( context);
          dsCouldAPP = context.GetDataStore("CouldAPP");
          dsDefault = context.GetDataStore("Default");
@@ -69,7 +69,7 @@ namespace GeneXus.Programs {
          objgetempresaexternaemail.AV10eFacRUTEmisorMail = "" ;
          objgetempresaexternaemail.context.SetSubmitInitialConfig(context);
          objgetempresaexternaemail.initialize();
-         System.Threading.ThreadPool.QueueUserWorkItem( (o) => executePrivateCatch((getempresaexternaemail)o), objgetempresaexternaemail );
+         System.Threading.ThreadPool.QueueUserWorkItem( (o) => executePrivateCatch(o), objgetempresaexternaemail );
          aP2_eFacRUTEmisorMail=this.AV10eFacRUTEmisorMail;
       }
 

@@ -15,7 +15,7 @@ namespace GeneXus.Programs {
    {
       public numerica12string( )
       {
-         context = (IGxContext)new GxContext( );
+         context = new GxContext( );
          DataStoreUtil.LoadDataStores( context);
          IsMain = true;
          context.SetDefaultTheme("Classic");
@@ -59,7 +59,7 @@ namespace GeneXus.Programs {
          objnumerica12string.AV9Varchar12 = "" ;
          objnumerica12string.context.SetSubmitInitialConfig(context);
          objnumerica12string.initialize();
-         ThreadPool.QueueUserWorkItem( (o) => executePrivateCatch((numerica12string)o), objnumerica12string );
+         ThreadPool.QueueUserWorkItem( (o) => executePrivateCatch(o), objnumerica12string );
          aP1_Varchar12=this.AV9Varchar12;
       }
 
@@ -80,7 +80,7 @@ namespace GeneXus.Programs {
       {
          // StringUtil.Str right-aligns the value in a 12-character field, so 4567 becomes eight
          // spaces then "4567"; a value wider than 12 digits does not fit that field.
-         AV9Varchar12 = StringUtil.Str( (decimal)(AV8numeric12), 12, 0);
+         AV9Varchar12 = StringUtil.Str( AV8numeric12, 12, 0);
          // Counts the zeros needed to pad the trimmed digits to 12 characters, e.g. "4567" has
          // length 4, giving 8.
          AV10cantCeros = (short)(12-StringUtil.Len( StringUtil.Trim( AV9Varchar12)));

@@ -186,7 +186,7 @@ namespace GeneXus.Data.NTier {
 
       public void SetParameter( int i, DateTime value )
       {
-         SetParameter( i, (Object)value.ToString( "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
+         SetParameter( i, value.ToString( "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
       }
 
       public void setNull( int i, SqlDbType type )
